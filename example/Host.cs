@@ -65,7 +65,7 @@ public static class Host
                 var manager = Find<TotemManager>();
                 var climber = Find<Player>().transform.position;
                 var rows = manager.TotemList.Where(t => t.position.y > climber.y + manager.Distance / 2).OrderBy(t => t.position.y).Take(5)
-                    .Select(t => t.childCount == 0 ? "." : t.GetChild(0).localPosition.x < 0 ? "L" : "R");
+                    .Select(BlockSide);
                 line = $"{manager.State} score {manager.ScoreText.text ?? "-"} bar {manager.TimerImage.rectTransform.sizeDelta.x:0.0} climber {(climber.x < 0 ? "left" : "right")} blocks above {string.Join(" ", rows)}";
                 if (manager.GameOverPanel.activeSelf)
                     line += $" | game over panel score {manager.GameOverPanel.transform.FindChild("Score").GetComponent<Text>().text} total {PlayerPrefs.GetInt("Score")}";
@@ -87,6 +87,9 @@ public static class Host
         }
         return line + $" | timeScale {Time.timeScale}" + (Application.quitting ? " | quit" : "");
     }
+
+    // Which side of a totem holds a block: L, R, or . for none.
+    public static string BlockSide(Transform totem) => totem.childCount == 0 ? "." : totem.GetChild(0).localPosition.x < 0 ? "L" : "R";
 
     static string Show(Vector3 v) => $"({v.x:0.00}, {v.y:0.00})";
 
@@ -185,8 +188,8 @@ public static class Host
             var agent = Add<Agent>("Agent");
             agent.transform.position = start;
             agent.gameObject.AddComponent<Rigidbody2D>();
-            agent.neighborhood = 2;
-            agent.seperationDistance = 2;
+            agent.neighborhood = 1.5f;
+            agent.seperationDistance = 1.5f;
             agent.startMovingDistance = 1.5f;
             agent.speed = 240;
             agent.bloods = bloods;

@@ -202,7 +202,7 @@ namespace Assets.Climber.Scripts
             totem.transform.position = TotemList[(TotemList.Count - 1)].position + new Vector3(0, Distance, 0);
             if(totem.transform.childCount > 0)
                 Destroy(totem.transform.GetChild(0).gameObject);
-            if (UnityEngine.Random.Range(0, 100) > 70)
+            if (UnityEngine.Random.Range(0, 100) >= 70)
             {
                 var block = (Transform)Instantiate(BlockPrefab, totem.transform.position,
                             Quaternion.identity);
