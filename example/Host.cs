@@ -75,7 +75,7 @@ public static class Host
                 break;
             case 2:
                 var rock = Find<FallingRock>();
-                var totem = Object.FindObjectsOfType(typeof(SpriteRenderer)).Cast<SpriteRenderer>().FirstOrDefault(r => r.gameObject.name == "Totem");
+                var totem = Find<SpriteRenderer>();
                 line = rock != null ? $"rock scale {rock.transform.localScale.x:0.00}" : $"totem at {Show(totem.transform.position)} under {totem.transform.parent.gameObject.name}";
                 break;
             default:

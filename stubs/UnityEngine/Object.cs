@@ -48,7 +48,7 @@ namespace UnityEngine
                 }
                 copy.components.Add(clone);
             }
-            foreach (var child in source.transform.children.ToList())
+            foreach (var child in source.transform.children)
                 Copy(child.gameObject, transform);
             return copy;
         }
