@@ -22,6 +22,7 @@ public static class Host
         Application.quitting = false;
         Time.timeScale = 1;
         EventSystem.pointerOverUI = false;
+        Input.touches = new Touch[0];
         Application.LoadLevel(Array.IndexOf(Scenes, scene));
         Engine.Frame();
     }

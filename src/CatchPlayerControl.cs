@@ -9,8 +9,9 @@ public class CatchPlayerControl : MonoBehaviour {
 	}
 	
 	void Update () {
-        // Touches on UI elements are ignored so pressing a button does not also move the catcher.
-        if (!UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject())
+        // Touches on UI elements are ignored so pressing a button does not also move the catcher;
+        // a touch is asked for by its fingerId, the mouse by -1.
+        if (!UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1))
         {
             if (Input.GetMouseButton(0))
             {

@@ -30,6 +30,9 @@ public class CatchFallingTests
         var catcher = StartCatch();
         EventSystem.pointerOverUI = true;
         Host.Step("L");
+        Input.touches = new[] { new Touch { fingerId = 0 } };
+        Host.Step("R");
+        Input.touches = new Touch[0];
         EventSystem.pointerOverUI = false;
         Host.Step("M");
         Assert.Equal(0, catcher.position.x);

@@ -136,6 +136,11 @@ public class ClimberTests
         Assert.Equal(Heights(manager).OrderBy(h => h), Heights(manager));
         Assert.Equal(("L", "Block0"), (Host.BlockSide(bottom), bottom.GetChild(0).GetComponent<SpriteRenderer>().sprite.name));
         Assert.Same(manager.TotemList[0], manager.BottomTotem);
+        // Nine more go on top, then this one again on sprite 3, which carries no block.
+        UnityEngine.Random.source = new Rolls(Enumerable.Repeat(3, 10).ToArray());
+        for (int i = 0; i < 10; i++) manager.Recycle(manager.TotemList[0].GetComponent<TotemBehaviour>());
+        Host.Step("1");
+        Assert.Equal(("Totem3", "."), (bottom.GetComponent<SpriteRenderer>().sprite.name, Host.BlockSide(bottom)));
     }
 
     [Fact]

@@ -102,12 +102,22 @@ namespace UnityEngine
 
     public static class Input
     {
-        // The host holds the button (held), and sets down on the first frame of a hold.
+        // The host holds the button (held), and sets down on the first frame of a hold; on a touch
+        // screen it also sets the touches, and the touch counts as the button.
         public static Vector3 mousePosition;
         public static bool held, down;
+        public static Touch[] touches = new Touch[0];
+
+        public static int touchCount => touches.Length;
+        public static Touch GetTouch(int index) => touches[index];
 
         public static bool GetMouseButton(int button) => held;
         public static bool GetMouseButtonDown(int button) => down;
+    }
+
+    public struct Touch
+    {
+        public int fingerId;
     }
 
     public static class Screen

@@ -242,12 +242,11 @@ namespace Assets.Climber.Scripts
             totem.GetComponent<SpriteRenderer>().sprite = TotemSpriteList[randomSelection];
             BottomTotem = TotemList[0];
 
+            // The old block goes whatever the new sprite, since only sprites 0-2 can carry one.
+            if(totem.transform.childCount > 0)
+                Destroy(totem.transform.GetChild(0).gameObject);
             if (randomSelection < 3)
             {
-                // The old block is removed only when the new sprite can take one; otherwise the
-                // previous block stays on the totem.
-                if(totem.transform.childCount > 0)
-                    Destroy(totem.transform.GetChild(0).gameObject);
                 // Same pity system as Awake, but the base chance is 30% instead of 60%.
                 if (UnityEngine.Random.Range(0, 100) < 30 + _adjuster2)
                 {
