@@ -23,12 +23,11 @@ namespace UnityEngine.EventSystems
     public class EventSystem : Behaviour
     {
         // The host says whether the pointer in use is over a UI element: the mouse, pointer -1, or
-        // else the first touch, by its fingerId. Without an id the mouse is asked.
+        // else the first touch, by its fingerId.
         public static bool pointerOverUI;
 
         public static EventSystem current => (EventSystem)Object.FindObjectOfType(typeof(EventSystem));
 
-        public bool IsPointerOverGameObject() => IsPointerOverGameObject(-1);
         public bool IsPointerOverGameObject(int pointerId) => pointerOverUI && pointerId == (Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1);
     }
 }
