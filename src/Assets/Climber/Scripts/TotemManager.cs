@@ -40,8 +40,8 @@ namespace Assets.Climber.Scripts
 
         private GameObject _totemContainer;
         private float _timer;
-        private int _adjuster;
-        private int _adjuster2;
+        private int _leftChanceBonus;
+        private int _blockChanceBonus;
 
         private Texture2D _redTexture2D;
 
@@ -139,30 +139,30 @@ namespace Assets.Climber.Scripts
                 {
                     // Starts at a 60% chance of a block; each totem without one adds 10 points
                     // until a block appears.
-                    if (UnityEngine.Random.Range(0, 100) < 60+_adjuster2)
+                    if (UnityEngine.Random.Range(0, 100) < 60+_blockChanceBonus)
                     {
-                        _adjuster2 = 0;
+                        _blockChanceBonus = 0;
                         var block = (Transform) Instantiate(BlockPrefab, totem.transform.position - new Vector3(0, 0, 0.1f),
                             Quaternion.identity);
                         block.GetComponent<SpriteRenderer>().sprite = BlockSpriteList[randomSelection];
                         block.parent = totem.transform;
                         // Left side starts at 25%, and each block placed on the right adds 25, so
                         // by the fourth block after a left one the chance is 100%.
-                        if (UnityEngine.Random.Range(0, 100) < 25 + _adjuster)
+                        if (UnityEngine.Random.Range(0, 100) < 25 + _leftChanceBonus)
                         {
                             block.localPosition = new Vector3(-1.955f, 0.4f, 0);
-                            _adjuster = 0;
+                            _leftChanceBonus = 0;
                         }
                         else
                         {
                             block.localPosition = new Vector3(1.955f, 0.4f, 0);
                             block.localRotation = Quaternion.Euler(new Vector3(0, 180, 0));
-                            _adjuster += 25;
+                            _leftChanceBonus += 25;
                         }
                     }
                     else
                     {
-                        _adjuster2 += 10;
+                        _blockChanceBonus += 10;
                     }
                     
                 }
@@ -248,28 +248,28 @@ namespace Assets.Climber.Scripts
             if (randomSelection < 3)
             {
                 // Same pity system as Awake, but the base chance is 30% instead of 60%.
-                if (UnityEngine.Random.Range(0, 100) < 30 + _adjuster2)
+                if (UnityEngine.Random.Range(0, 100) < 30 + _blockChanceBonus)
                 {
-                    _adjuster2 = 0;
+                    _blockChanceBonus = 0;
                     var block = (Transform) Instantiate(BlockPrefab, totem.transform.position - new Vector3(0f, 0, 0.1f),
                         Quaternion.identity);
                     block.GetComponent<SpriteRenderer>().sprite = BlockSpriteList[randomSelection];
                     block.parent = totem.transform;
-                    if (UnityEngine.Random.Range(0, 100) < 25 + _adjuster)
+                    if (UnityEngine.Random.Range(0, 100) < 25 + _leftChanceBonus)
                     {
                         block.localPosition = new Vector3(-1.955f, 0.4f, 0);
-                        _adjuster = 0;
+                        _leftChanceBonus = 0;
                     }
                     else
                     {
                         block.localPosition = new Vector3(1.955f, 0.4f, 0);
                         block.localRotation = Quaternion.Euler(new Vector3(0, 180, 0));
-                        _adjuster += 25;
+                        _leftChanceBonus += 25;
                     }
                 }
                 else
                 {
-                    _adjuster2 += 10;
+                    _blockChanceBonus += 10;
                 }
                 
             }
@@ -340,8 +340,8 @@ namespace Assets.Climber.Scripts
             SpeedModifier = 0;
             Score = 0;
             _timer = 0f;
-            _adjuster = 0;
-            _adjuster2 = 0;
+            _leftChanceBonus = 0;
+            _blockChanceBonus = 0;
             // The reload rebuilds the scene, so these resets matter only for code still running
             // this frame; timeScale is restored because a pause may have set it to 0.
             Application.LoadLevel(Application.loadedLevel);
