@@ -19,8 +19,8 @@ public class FallingRock : MonoBehaviour {
         transform.localScale = Vector3.one * fallingCounter;
         if (fallingCounter <= 1)
         {
-            GameObject blood = Instantiate(totemPrefab,transform.position,Quaternion.identity) as GameObject;
-            blood.transform.parent = transform.parent;
+            GameObject totem = Instantiate(totemPrefab,transform.position,Quaternion.identity) as GameObject;
+            totem.transform.parent = transform.parent;
             Destroy(this.gameObject);
         }
 	}
