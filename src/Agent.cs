@@ -17,10 +17,9 @@ public class Agent : MonoBehaviour {
 	
 	// FixedUpdate is called every fixed physics step
 	void FixedUpdate () {
-        Vector3 cell = new Vector3(0,0,0);
-        Vector3 alignment = new Vector3(0,0,0);
-        Vector3 cohesion = new Vector3(0,0,0);
-        Vector3 seperation = new Vector3(0,0,0);
+        Vector3 toTarget = Vector3.zero;
+        Vector3 cohesion = Vector3.zero;
+        Vector3 seperation = Vector3.zero;
         // n counts neighbours within the neighborhood radius. With none, the divisions below give
         // NaN, which normalizes to zero.
         int n = 0;
@@ -36,8 +35,8 @@ public class Agent : MonoBehaviour {
                 n++;
             }
         }
-        cell = GameManager.instance.targetPos - transform.position;
-        cell.Normalize();
+        toTarget = GameManager.instance.targetPos - transform.position;
+        toTarget.Normalize();
 
         cohesion = cohesion/n;
         cohesion = cohesion - transform.position;
@@ -51,12 +50,12 @@ public class Agent : MonoBehaviour {
         // LookAt is overridden two lines later by setting transform.up, which points the sprite's
         // up axis at the target.
         this.transform.LookAt(GameManager.instance.targetPos);
-        Vector3 lookAt2 = GameManager.instance.targetPos - this.transform.position;
-        lookAt2.Normalize();
-        transform.up = lookAt2;
+        Vector3 lookDirection = GameManager.instance.targetPos - this.transform.position;
+        lookDirection.Normalize();
+        transform.up = lookDirection;
 
         // The result is an impulse scaled by deltaTime. Converting to Vector2 drops z.
-        Vector2 total = (cell + cohesion + seperation*this.seperationDistance) * Time.deltaTime *this.speed;
+        Vector2 total = (toTarget + cohesion + seperation*this.seperationDistance) * Time.deltaTime *this.speed;
        // The agent stops inside startMovingDistance, or whenever it came closer since the last
        // step. That means it only gets pushed on steps where its distance did not shrink.
        if (Vector3.Distance(transform.position, GameManager.instance.targetPos) < startMovingDistance || oldDistance > Vector3.Distance(GameManager.instance.targetPos, transform.position))
@@ -74,6 +73,6 @@ public class Agent : MonoBehaviour {
     public void SpawnBlood()
     {
         int rand = Random.Range(0,bloods.Length);
-        GameObject blood = Instantiate(bloods[rand], transform.position,Quaternion.identity) as GameObject;
+        Instantiate(bloods[rand], transform.position,Quaternion.identity);
     }
 }
