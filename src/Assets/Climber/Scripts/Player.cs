@@ -27,7 +27,7 @@ namespace Assets.Climber.Scripts
             if (TotemManager.Instance.State != GameState.Playing) return;
             if (Input.GetMouseButtonDown(0))
             {
-                if (UnityEngine.Input.mousePosition.x < Screen.width / 2f)
+                if (Input.mousePosition.x < Screen.width / 2f)
                 {
                     if (_isOnRight)
                     {
